@@ -1156,6 +1156,7 @@ public class GS_Game : MonoBehaviour
 		// The continue starts the automatic worm-hole fill in Update, and it rebuilds and flies in
 		// fresh ships.
 		sPreFillEnergy = true;
+		prefillEnergyPercent = 0f;
 
 		CreateShips();
 		

@@ -18,6 +18,19 @@ public class TimeMgr : MonoBehaviour
 
 	public static TimeMgr mInstance = null;
 
+	//Daytime protocol RFC 867
+	// A setting: the Daytime servers asked in turn.
+	public string[] ntpServerAry = new string[]
+	{
+		"time-nw.nist.gov",
+		"5time.nist.gov",
+		"time-a.nist.gov",
+		"time-b.nist.gov",
+		"tick.mit.edu",
+		"time.windows.com",
+		"clock.sgi.com",
+	};
+
 	void Start () 
 	{
 		// Set in Start, not Awake, so code running in other Awake methods sees null.
@@ -44,17 +57,6 @@ public class TimeMgr : MonoBehaviour
 		while( !mTimeAvailable )
 		{
 			int port = 13;
-			//Daytime protocol RFC 867
-			string[] ntpServerAry = new string[]
-			{
-				"time-nw.nist.gov",
-				"5time.nist.gov",
-				"time-a.nist.gov",
-				"time-b.nist.gov",
-				"tick.mit.edu",
-				"time.windows.com",
-				"clock.sgi.com",
-			};
 			Socket socket = new Socket( AddressFamily.InterNetwork , SocketType.Stream , ProtocolType.Tcp );
 			socket.ReceiveTimeout = 10000;
 			foreach( string server in ntpServerAry )

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class ShareTests : GameTest
+{
+	static void WaitForNetworkTime()
+	{
+		for (int n = 0; n < 500 && !TimeMgr.mInstance.IsAvailable(); n++)
+		{
+			Thread.Sleep(10);
+			Engine.Step();
+		}
+	}
+
+	[Fact]
+	public void TimeMgrTakesTheTimeFromTheDaytimeServerAndCountsItOn()
+	{
+		using (new DaytimeServer())
+		{
+			Engine.reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			ToMenu(EVersionType.EVT_None);
+			WaitForNetworkTime();
+		}
+		DateTime start = TimeMgr.mInstance.Now();
+		Assert.True(Math.Abs((start - DateTime.Now).TotalSeconds) < 5);
+		Do("wait 3");
+		Assert.InRange((TimeMgr.mInstance.Now() - start).TotalSeconds, 2, 3);
+	}
+
+	[Fact]
+	public void ShareGivesThirtyEnergyOnceADayAndTheTipShowsWhileItIsToBeHad()
+	{
+		using (new DaytimeServer())
+		{
+			Engine.reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			ToGame();
+			WaitForNetworkTime();
+		}
+		Crash();
+		Do("wait 6");
+		var tips = Obj("Tip").GetComponent<TipText>();
+		Assert.Contains(TextOf("Tip"), new[] { tips.tipTextList_en[2], tips.tipTextList_cn[2] });
+		int energy = GlobalData.sEnergyCnt;
+		Do("press ResultShareBtn");
+		Do("wait 0.1");
+		Assert.Equal(energy + 30, GlobalData.sEnergyCnt);
+		Assert.Equal("X" + (energy + 30), TextOf("EnergyCnt"));
+		Assert.True(File.Exists(Path.Combine(saveDir, "icon.png")));
+		Do("press ResultShareBtn");
+		Do("wait 0.1");
+		Assert.Equal(energy + 30, GlobalData.sEnergyCnt);
+		Assert.False(SocialMgr.mInstance.CanGiveShareAward());
+	}
+
+	[Fact]
+	public void WithoutNetworkTimeAShareGivesNoEnergy()
+	{
+		ToMenu(EVersionType.EVT_None);
+		Do("press ShareBtn");
+		Do("wait 0.1");
+		Assert.Contains("分享成功", log.ToString());
+		Assert.Equal(0, GlobalData.sEnergyCnt);
+	}
+}
