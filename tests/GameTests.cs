@@ -132,6 +132,7 @@ public class GameTests : GameTest
 		Assert.Null(Obj("ResultUI"));
 		int energies = (int)Math.Round(Bar("WormHoleProgress") * 30);
 		Do("wait 1.2");
+		Assert.Null(Obj("ContinueDialog"));
 		Assert.True(Obj("BlackMask").GetComponent<SpriteRenderer>().color.a >= 0.5f);
 		Do("wait 1");
 		Assert.Equal(energies.ToString(), TextOf("ResultScore"));
@@ -218,7 +219,9 @@ public class GameTests : GameTest
 		Crash();
 		Do("wait 2");
 		int score = int.Parse(TextOf("ResultScore"));
-		Assert.True(score >= 15);
+		Assert.InRange(score, 15, 49);
+		Assert.Equal(score / 50f, Bar("ScoreProgress"), 4);
+		Assert.Equal("Title0", Obj("ScoreTitle").GetComponent<UnityEngine.UI.Image>().sprite.name);
 		Assert.Equal(score, PlayerPrefs.GetInt("HighScore"));
 		Assert.Equal(score / 10 + 5, GlobalData.sEnergyCnt);
 		var text = Obj("HighScore").GetComponent<UnityEngine.UI.Text>();
