@@ -18,7 +18,7 @@ namespace UnityEngine
 		public static float frameTime = 1f / 60f;
 		public static bool quit;
 		public static NetworkReachability reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_DIR")
+		internal static string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_DIR")
 			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local/share/unity-stand-in");
 		public static List<string> errors = new List<string>();
 
@@ -218,7 +218,7 @@ namespace UnityEngine
 		// A new overlap of two active colliders' boxes sends OnTriggerEnter to the scripts of both.
 		static void Physics()
 		{
-			var cols = Live<Collider>().Where(c => c.enabled).ToList();
+			var cols = Live<Collider>().ToList();
 			var now = new HashSet<(int, int)>();
 			for (int i = 0; i < cols.Count; i++)
 				for (int j = i + 1; j < cols.Count; j++)

@@ -32,7 +32,6 @@ namespace UnityEngine
 		public static implicit operator bool(Object o) { return o != null; }
 		public override bool Equals(object o) { return ReferenceEquals(this, o); }
 		public override int GetHashCode() { return id; }
-		public override string ToString() { return name; }
 		internal Object Copy() { var c = (Object)MemberwiseClone(); c.id = ++nextId; return c; }
 
 		public static Object Instantiate(Object original) { return Engine.Clone(original); }
@@ -48,7 +47,6 @@ namespace UnityEngine
 		internal bool active = true, asset;
 		internal List<Component> components = new List<Component>();
 		public Transform transform { get; }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
@@ -108,7 +106,6 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { Engine.coroutines.ForEach(c => { if (c.owner == this) c.done = true; }); }
 		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Pending { owner = this, method = methodName, due = Engine.time + time }); }
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
 	}
@@ -170,7 +167,6 @@ namespace UnityEngine
 
 	public class Collider : Component
 	{
-		public bool enabled = true;
 		public Vector3 size = Vector3.one;
 
 		internal Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(size, transform.lossyScale)); } }
@@ -203,7 +199,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get { return Engine.frameTime; } }
 		public static float time { get { return (float)Engine.time; } }
-		public static float unscaledTime { get { return (float)Engine.realTime; } }
 		public static float timeSinceLevelLoad { get { return (float)(Engine.time - Engine.levelLoadTime); } }
 	}
 
