@@ -1,15 +1,20 @@
 // The start: plays the engine's part. Its argument picks the channel (EVersionType); it loads the
 // launcher, then turns each typed command into the player's taps, keys and presses (see README).
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 
 public static class Player
 {
+	static bool realTime;	// the started game waits in real time; the tests run frames at once
+
 	public static void Main(string[] args)
 	{
+		realTime = true;
 		string channel = args.Length > 0 ? args[0] : "EVT_None";
 		Scenes.Start(Enum.Parse<EVersionType>(channel.StartsWith("EVT_") ? channel : "EVT_" + channel, true));
 		string line;
@@ -30,7 +35,17 @@ public static class Player
 		switch (w.Length == 0 ? "" : w[0])
 		{
 		case "wait":
-			Engine.Run(Num(w[1]));
+			if (!realTime)
+			{
+				Engine.Run(Num(w[1]));
+				break;
+			}
+			var clock = Stopwatch.StartNew();
+			for (int n = 1; n <= Math.Round(Num(w[1]) / Engine.frameTime) && !Engine.quit; n++)
+			{
+				Engine.Step();
+				Thread.Sleep(Math.Max(0, (int)(n * Engine.frameTime * 1000 - clock.ElapsedMilliseconds)));
+			}
 			break;
 		case "click":
 			Engine.MouseDown(Num(w[1]), Num(w[2]));
