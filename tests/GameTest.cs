@@ -42,8 +42,8 @@ public abstract class GameTest : IDisposable
 		Do("wait 3.6");
 	}
 
-	// The menu's launch, past the guide (shown twice already) and the closed fill-energy offer.
-	protected static void ToGame(EVersionType version = EVersionType.EVT_None, int shipID = 0)
+	// The menu's launch with the given ship in use, past the guide (shown twice already) to the fill-energy offer.
+	protected static void ToFillEnergyOffer(EVersionType version, int shipID = 0)
 	{
 		PlayerPrefs.SetInt("GuideShowCnt", 2);
 		PlayerPrefs.SetInt("sCurUseShipID", shipID);
@@ -51,6 +51,12 @@ public abstract class GameTest : IDisposable
 		ToMenu(version);
 		Do("press LaunchBtn");
 		Do("wait 0.3");
+	}
+
+	// The game after the fill-energy offer is closed.
+	protected static void ToGame(EVersionType version = EVersionType.EVT_None, int shipID = 0)
+	{
+		ToFillEnergyOffer(version, shipID);
 		Do("press CloseFillEnergyBtn");
 		Do("wait 1.2");
 	}
@@ -58,12 +64,7 @@ public abstract class GameTest : IDisposable
 	// The game after a paid fill-energy offer: the bar fills and the worm hole opens.
 	protected static void ToPrefilledGame(int shipID)
 	{
-		PlayerPrefs.SetInt("GuideShowCnt", 2);
-		PlayerPrefs.SetInt("sCurUseShipID", shipID);
-		PlayerPrefs.SetInt("ownship" + shipID, 1);
-		ToMenu(EVersionType.EVT_YinYou);
-		Do("press LaunchBtn");
-		Do("wait 0.3");
+		ToFillEnergyOffer(EVersionType.EVT_YinYou, shipID);
 		CmBillingAndroid.answerPaid = true;
 		Do("press BuyFillEnergyBtn");
 	}

@@ -34,10 +34,7 @@ public class GameTests : GameTest
 	[Fact]
 	public void FillEnergyBoughtUnpaidStartsAPlainRun()
 	{
-		PlayerPrefs.SetInt("GuideShowCnt", 2);
-		ToMenu(EVersionType.EVT_YinYou);
-		Do("press LaunchBtn");
-		Do("wait 0.3");
+		ToFillEnergyOffer(EVersionType.EVT_YinYou);
 		Do("press BuyFillEnergyBtn");
 		Assert.NotNull(Obj("WaitingMask"));
 		Do("wait 2");
