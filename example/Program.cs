@@ -1,5 +1,6 @@
-// The start: plays the engine's part. Its argument picks the channel (EVersionType); it loads the
-// launcher, then turns each typed command into the player's taps, keys and presses (see README).
+// The start: plays the engine's part. Its arguments pick the channel (EVersionType) and the phone's
+// screen (WIDTHxHEIGHT, 640x960 when left out); it loads the launcher, then turns each typed
+// command into the player's taps, keys and presses (see README).
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -16,6 +17,8 @@ public static class Player
 	{
 		realTime = true;
 		string channel = args.Length > 0 ? args[0] : "EVT_None";
+		string[] screen = (args.Length > 1 ? args[1] : "640x960").Split('x');
+		Screen.SetResolution(int.Parse(screen[0]), int.Parse(screen[1]), false);
 		Scenes.Start(Enum.Parse<EVersionType>(channel.StartsWith("EVT_") ? channel : "EVT_" + channel, true));
 		string line;
 		while (!Engine.quit && (line = Console.ReadLine()) != null && line.Trim() != "quit")
