@@ -6,6 +6,7 @@ public class EngineRulesTests : GameTest
 {
 	int calls;
 	void Count(string param) { calls++; }
+	void CountOnce(string param) { calls++; EventMgr.RemoveEventHandler("Ping", CountOnce); }
 
 	class Recorder : MonoBehaviour
 	{
@@ -15,7 +16,7 @@ public class EngineRulesTests : GameTest
 	}
 
 	[Fact]
-	public void EventMgrCallsAHandlerOnceAndNothingWithoutAnAwakeInstance()
+	public void EventMgrCallsEachHandlerOnceAndNothingWithoutAnAwakeInstance()
 	{
 		EventMgr.AddEventHandler("Ping", Count);
 		EventMgr.FireEvent("Ping", "");
@@ -29,6 +30,12 @@ public class EngineRulesTests : GameTest
 		EventMgr.RemoveEventHandler("Ping", Count);
 		EventMgr.FireEvent("Ping", "");
 		Assert.Equal(1, calls);
+
+		// A handler that removes itself while the event fires does not make the next one skipped.
+		EventMgr.AddEventHandler("Ping", CountOnce);
+		EventMgr.AddEventHandler("Ping", Count);
+		EventMgr.FireEvent("Ping", "");
+		Assert.Equal(3, calls);
 	}
 
 	[Fact]

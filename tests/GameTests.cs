@@ -77,10 +77,13 @@ public class GameTests : GameTest
 	}
 
 	[Fact]
-	public void ReduceNeedEnergyShipStartsWithTheBarPartlyFilled()
+	public void ReduceNeedEnergyShipStartsWithTheBarPartlyFilledAndAnEnergyNeverFallsAgainAsARock()
 	{
 		ToGame(EVersionType.EVT_None, 1);
 		Assert.Equal(10f / 30f, Bar("WormHoleProgress"), 4);
+		Play(120, () => Obj("WormHoleEffect") != null);
+		Play(60, () => Obj("BlackMask") != null || Falling("rock").Any(r => r.tag != "Rock"));
+		Assert.All(Falling("rock"), r => Assert.Equal("Rock", r.tag));
 	}
 
 	[Fact]
@@ -164,6 +167,7 @@ public class GameTests : GameTest
 		for (int i = 0; i < 5; i++)
 		{
 			Crash();
+			Assert.All(Falling("rock"), r => Assert.Equal("Rock", r.tag));
 			prices.Add(TextOf("ContinuePrice"));
 			var crashed = Ships();
 			Do("press ContinueOkBtn");

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -16,18 +20,30 @@ public class ShareTests : GameTest
 	}
 
 	[Fact]
-	public void TimeMgrTakesTheTimeFromTheDaytimeServerAndCountsItOn()
+	public void TimeMgrTakesTheTimeFromTheDaytimeServerAfterOneThatFailsAndCountsItOnWhilePaused()
 	{
-		using (new DaytimeServer())
+		// One listener stands for both servers of the list: it closes the first connection with no
+		// answer and answers the next with the time.
+		var servers = new TcpListener(IPAddress.Loopback, 13);
+		servers.Start();
+		Task.Run(() =>
 		{
-			Engine.reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			ToMenu(EVersionType.EVT_None);
-			WaitForNetworkTime();
-		}
+			servers.AcceptTcpClient().Close();
+			using (var client = servers.AcceptTcpClient()) client.GetStream().Write(Encoding.ASCII.GetBytes(DaytimeServer.Line(DateTime.UtcNow)));
+		});
+		ToMenu(EVersionType.EVT_None);
+		TimeMgr.mInstance.ntpServerAry = new[] { "127.0.0.1", "127.0.0.1" };
+		Engine.reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		WaitForNetworkTime();
+		servers.Stop();
+		Assert.DoesNotContain("Exception", log.ToString());
 		DateTime start = TimeMgr.mInstance.Now();
 		Assert.True(Math.Abs((start - DateTime.Now).TotalSeconds) < 5);
 		Do("wait 3");
 		Assert.InRange((TimeMgr.mInstance.Now() - start).TotalSeconds, 2, 3);
+		Time.timeScale = 0f;
+		Do("wait 3");
+		Assert.InRange((TimeMgr.mInstance.Now() - start).TotalSeconds, 5, 6);
 	}
 
 	[Fact]
@@ -56,11 +72,12 @@ public class ShareTests : GameTest
 	}
 
 	[Fact]
-	public void WithoutNetworkTimeAShareGivesNoEnergy()
+	public void WithoutNetworkTimeAShareOfTheSharePageGivesNoEnergy()
 	{
 		ToMenu(EVersionType.EVT_None);
 		Do("press ShareBtn");
 		Do("wait 0.1");
+		Assert.Contains("哦！http://www.game-studio.example/DeepInTheUniverseSailing.html\"", log.ToString());
 		Assert.Contains("分享成功", log.ToString());
 		Assert.Equal(0, GlobalData.sEnergyCnt);
 	}

@@ -66,8 +66,9 @@ public class EventMgr : MonoBehaviour
 
 		if ( mInstance.eventMap.ContainsKey( eventName ) )
 		{
-			ArrayList alist = mInstance.eventMap[eventName];
-			// The list is not copied, so handlers added during the loop run in the same pass.
+			// The list is copied, so a handler that adds or removes handlers while the event fires
+			// changes the next fire, not this one.
+			ArrayList alist = new ArrayList( mInstance.eventMap[eventName] );
 			for ( int i = 0 ; i < alist.Count ; i ++ )
 			{
 				EventCallBack callback = alist[i] as EventCallBack;

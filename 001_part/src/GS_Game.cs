@@ -937,7 +937,13 @@ public class GS_Game : MonoBehaviour
 		for(int i=0; i<rocksAndEnergysList.Count; i++){
 			GameObject go = rocksAndEnergysList[i] as GameObject;
 			
-			rockPool.Add(go);
+			if(go.name == "energy"){
+				energyPool.Add(go);
+			}else if(go.name == "gem"){
+				gemPool.Add(go);
+			}else{
+				rockPool.Add(go);
+			}
 			go.SetActive(false);
 		}
 		rocksAndEnergysList.Clear();
@@ -1167,7 +1173,13 @@ public class GS_Game : MonoBehaviour
 		for(int i=0; i<rocksAndEnergysList.Count; i++){
 			GameObject go = rocksAndEnergysList[i] as GameObject;
 			
-			rockPool.Add(go);
+			if(go.name == "energy"){
+				energyPool.Add(go);
+			}else if(go.name == "gem"){
+				gemPool.Add(go);
+			}else{
+				rockPool.Add(go);
+			}
 			go.SetActive(false);
 		}
 		rocksAndEnergysList.Clear();

@@ -161,7 +161,7 @@ public class GS_Result : MonoBehaviour {
 		scorePlayerTitle.sprite = TitleMgr.mInstance.GetTitleImg (curScore);
 		scorePlayerTitle.SetNativeSize();
 		
-		if (curDisplayHighScore < highScore) {
+		while (curDisplayHighScore < highScore) {
 			curDisplayHighScore += Time.deltaTime * 60.0f;
 			tmpInt = (int)curDisplayHighScore;
 			

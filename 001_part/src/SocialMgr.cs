@@ -32,14 +32,19 @@ public class SocialMgr : MonoBehaviour
 	void LoadOnlineCfg () 
 	{
 		string str = Analytics.GetConfigParamForKey("ShareEnergyCurrency");
-		if ( str != null )
+		if ( !string.IsNullOrEmpty( str ) )
 		{
-			// A null value keeps the default of 30; a value that is not an integer makes int.Parse
+			// An unset value keeps the default of 30; a value that is not an integer makes int.Parse
 			// throw.
 			shareAwardEnergyCnt = int.Parse( str );
 		}
 
-		sharePage = Analytics.GetConfigParamForKey("PrireTorSharePage");
+		// An unset page keeps the default one.
+		string page = Analytics.GetConfigParamForKey("PrireTorSharePage");
+		if ( !string.IsNullOrEmpty( page ) )
+		{
+			sharePage = page;
+		}
 	}
 
 	void GiveShareAward()

@@ -7,8 +7,8 @@ using System;
 using System.Text;
 
 /// <summary>
-/// Gets the time once over the Daytime protocol on port 13, then advances it locally once per
-/// second.
+/// Gets the time once over the Daytime protocol on port 13, then advances it locally in whole
+/// seconds of real time.
 /// </summary>
 public class TimeMgr : MonoBehaviour
 {
@@ -57,10 +57,12 @@ public class TimeMgr : MonoBehaviour
 		while( !mTimeAvailable )
 		{
 			int port = 13;
-			Socket socket = new Socket( AddressFamily.InterNetwork , SocketType.Stream , ProtocolType.Tcp );
-			socket.ReceiveTimeout = 10000;
 			foreach( string server in ntpServerAry )
 			{
+				// Each server gets a socket of its own: one that was closed or failed can't connect
+				// again.
+				Socket socket = new Socket( AddressFamily.InterNetwork , SocketType.Stream , ProtocolType.Tcp );
+				socket.ReceiveTimeout = 10000;
 				try
 				{
 					IPHostEntry ipEntry = Dns.GetHostEntry( server );
@@ -99,6 +101,7 @@ public class TimeMgr : MonoBehaviour
 				}
 				catch(Exception e)
 				{
+					socket.Close();
 					Debug.Log( "Exception:" + e.ToString() );
 				}
 			}
@@ -114,12 +117,13 @@ public class TimeMgr : MonoBehaviour
 	{
 		if ( mTimeAvailable )
 		{
-			timeElapsed += Time.deltaTime;
+			// Real time, so the clock runs on while the game is paused and after long frames.
+			timeElapsed += Time.unscaledDeltaTime;
 			// Adds whole seconds only; the leftover fraction carries into the next frame.
 			if ( timeElapsed > 1.0f )
 			{
-				mTime = mTime.AddSeconds(1);
-				timeElapsed -= 1.0f;
+				mTime = mTime.AddSeconds( (int)timeElapsed );
+				timeElapsed -= (int)timeElapsed;
 			}
 
 		}
