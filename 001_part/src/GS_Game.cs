@@ -90,7 +90,7 @@ public class GS_Game : MonoBehaviour
 
 	public GameObject wormHoleEnterTip;
 	private int enterWormHoleEnergyAddStep = 5;
-	private float wormHoleSpeedRadtio = 1.8f;
+	private float wormHoleSpeedRatio = 1.8f;
 
 	public Sprite[] bg1SpriteList;
 	public Sprite[] bg2SpriteList;
@@ -105,9 +105,9 @@ public class GS_Game : MonoBehaviour
 	private string rightShipState = "right";
 	private float shipMoveTime = 0.4f;//left and right position change time
 	
-	//left and right speed radio
-	private float leftSpeedRadio = 1f;//used to change the speed of the left obj
-	private float rightSpeedRadio = 1f;
+	//left and right speed ratio
+	private float leftSpeedRatio = 1f;//used to change the speed of the left obj
+	private float rightSpeedRatio = 1f;
 	
 	private ArrayList rockPool = new ArrayList();	//rocks pool
 	private ArrayList energyPool = new ArrayList();	//energys pool
@@ -370,15 +370,15 @@ public class GS_Game : MonoBehaviour
 			// Objects left of the right lane's left slot, with 0.1 of slack, belong to the left
 			// lane and use its speed ratio. The same split is used to drift the pickup effects.
 			if(go.transform.position.x < rightleft_ShipPos.position.x - 0.1){
-				tmpRatio = leftSpeedRadio;
+				tmpRatio = leftSpeedRatio;
 			}else{
-				tmpRatio = rightSpeedRadio;
+				tmpRatio = rightSpeedRatio;
 			}
 
 			if(!bInWormHole){
 				tmpV3.y -= this.rockAndEnergySpeed * Time.deltaTime * tmpRatio;
 			}else{
-				tmpV3.y -= this.rockAndEnergySpeed * Time.deltaTime * tmpRatio * wormHoleSpeedRadtio;
+				tmpV3.y -= this.rockAndEnergySpeed * Time.deltaTime * tmpRatio * wormHoleSpeedRatio;
 			}
 			
 			go.transform.localPosition = tmpV3;
@@ -690,9 +690,9 @@ public class GS_Game : MonoBehaviour
 				float tmpRatio = 1f;
 				
 				if(tmpV3.x < rightleft_ShipPos.position.x - 0.1){
-					tmpRatio = leftSpeedRadio;
+					tmpRatio = leftSpeedRatio;
 				}else{
-					tmpRatio = rightSpeedRadio;
+					tmpRatio = rightSpeedRatio;
 				}
 
 				// The effect drifts down for 1.5 seconds at 60% of the current fall speed for its
@@ -769,9 +769,9 @@ public class GS_Game : MonoBehaviour
 			float tmpRatio = 1f;
 			
 			if(tmpV3.x < rightleft_ShipPos.position.x - 0.1){
-				tmpRatio = leftSpeedRadio;
+				tmpRatio = leftSpeedRatio;
 			}else{
-				tmpRatio = rightSpeedRadio;
+				tmpRatio = rightSpeedRatio;
 			}
 
 			tmpV3.y -= this.rockAndEnergySpeed * 0.6f * tmpRatio;
@@ -808,12 +808,12 @@ public class GS_Game : MonoBehaviour
 			float tmpRatio = 1f;
 			
 			if(tmpV3.x < rightleft_ShipPos.position.x - 0.1){
-				tmpRatio = leftSpeedRadio;
+				tmpRatio = leftSpeedRatio;
 			}else{
-				tmpRatio = rightSpeedRadio;
+				tmpRatio = rightSpeedRatio;
 			}
 
-			tmpV3.y -= this.rockAndEnergySpeed * 0.6f * tmpRatio * wormHoleSpeedRadtio;
+			tmpV3.y -= this.rockAndEnergySpeed * 0.6f * tmpRatio * wormHoleSpeedRatio;
 			iTween.MoveTo(expEffect, iTween.Hash("position", tmpV3, "time", 1.5f, "easetype", iTween.EaseType.linear));
 
 			// With this ship, every second gem adds mIntFuncParam points. The "+" popup is only
@@ -1022,8 +1022,8 @@ public class GS_Game : MonoBehaviour
 
 		// After each worm hole, each lane gets its own random fall-speed factor between 0.8 and
 		// 1.3.
-		leftSpeedRadio = UnityEngine.Random.Range(0.8f, 1.3f);
-		rightSpeedRadio = UnityEngine.Random.Range(0.8f, 1.3f);
+		leftSpeedRatio = UnityEngine.Random.Range(0.8f, 1.3f);
+		rightSpeedRatio = UnityEngine.Random.Range(0.8f, 1.3f);
 
 		enterWormHoleCurEnergy = 0;
 		if(curSelectShipProto != null && curSelectShipProto.mFuncType == EShipFuncType.ESFT_ReduceNeedEnergyCntForWormHole){

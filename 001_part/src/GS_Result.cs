@@ -102,7 +102,7 @@ public class GS_Result : MonoBehaviour {
 		shareTitle.SetActive(false);
 		shareBtn.SetActive(false);
 		tipText.SetActive(false);
-		StartCoroutine (ShowPrecess (score, highScore, newBest));
+		StartCoroutine (ShowProcess (score, highScore, newBest));
 
 		//播放当前飞船的修复动画
 		ShipProto sp =	GlobalData.GetShipProtoData (GlobalData.sCurUseShipID);
@@ -134,7 +134,7 @@ public class GS_Result : MonoBehaviour {
 		}
 	}
 
-	IEnumerator ShowPrecess(int curScore, int highScore, bool newBest)
+	IEnumerator ShowProcess(int curScore, int highScore, bool newBest)
 	{
 		float curDisplayScore = 0.0f;
 		float curDisplayHighScore = oldHighScore;
