@@ -170,7 +170,7 @@ public static class Scenes
 		data.shipProtoData = Ships();
 		Engine.RegisterResource("ShipPrefabs/ShipType0", data.shipProtoData[0].mShipPrefab);
 		mgr.AddComponent<SocialMgr>().shareTexture = new Texture2D(256, 256) { name = "ShareImage" };
-		mgr.AddComponent<TimeMgr>().ntpServerAry = new[] { "127.0.0.1" };
+		mgr.AddComponent<TimeMgr>().daytimeServerAry = new[] { "127.0.0.1" };
 		var bgm = mgr.AddComponent<BgmCtrl>();
 		bgm.music = Snd(mgr, "Bgm", 60f);
 		mgr.AddComponent<SoundMgr>().bgm = bgm;

@@ -32,7 +32,7 @@ public class ShareTests : GameTest
 			using (var client = servers.AcceptTcpClient()) client.GetStream().Write(Encoding.ASCII.GetBytes(DaytimeServer.Line(DateTime.UtcNow)));
 		});
 		ToMenu(EVersionType.EVT_None);
-		TimeMgr.mInstance.ntpServerAry = new[] { "127.0.0.1", "127.0.0.1" };
+		TimeMgr.mInstance.daytimeServerAry = new[] { "127.0.0.1", "127.0.0.1" };
 		Engine.reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		WaitForNetworkTime();
 		servers.Stop();

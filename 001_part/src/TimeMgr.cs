@@ -20,7 +20,7 @@ public class TimeMgr : MonoBehaviour
 
 	//Daytime protocol RFC 867
 	// A setting: the Daytime servers asked in turn.
-	public string[] ntpServerAry = new string[]
+	public string[] daytimeServerAry = new string[]
 	{
 		"time-nw.nist.gov",
 		"5time.nist.gov",
@@ -57,7 +57,7 @@ public class TimeMgr : MonoBehaviour
 		while( !mTimeAvailable )
 		{
 			int port = 13;
-			foreach( string server in ntpServerAry )
+			foreach( string server in daytimeServerAry )
 			{
 				// Each server gets a socket of its own: one that was closed or failed can't connect
 				// again.
@@ -75,13 +75,13 @@ public class TimeMgr : MonoBehaviour
 						int readBytes;
 						int totalBytes = 0;
 						StringBuilder stringBuilder = new StringBuilder();	
-						UTF8Encoding asciiEncoding = new UTF8Encoding();
+						UTF8Encoding utf8Encoding = new UTF8Encoding();
 						// Reads until the server closes the connection; ReceiveTimeout bounds each
 						// read to 10 s.
-						while( (readBytes = socket.Receive( buffer, 0 ,1024 , SocketFlags.None)) > 0 )
+						while( (readBytes = socket.Receive( buffer, 0 ,buffer.Length , SocketFlags.None)) > 0 )
 						{
 							totalBytes += readBytes;	
-							stringBuilder.Append( asciiEncoding.GetString( buffer,0, readBytes ) );	
+							stringBuilder.Append( utf8Encoding.GetString( buffer,0, readBytes ) );	
 						}
 						socket.Close();
 						if ( totalBytes > 0 )
