@@ -186,8 +186,8 @@ public class GS_Game : MonoBehaviour
 			rightShipObj = null;
 		}
 		
-		this.leftShipObj = ((GameObject)Instantiate(shipPref));
-		this.rightShipObj = ((GameObject)Instantiate(shipPref));
+		this.leftShipObj = Instantiate(shipPref);
+		this.rightShipObj = Instantiate(shipPref);
 		
 		leftShipObj.transform.parent = transform;
 		rightShipObj.transform.parent = transform;
@@ -341,7 +341,7 @@ public class GS_Game : MonoBehaviour
 		// worm hole opens at 1.5. The slider is capped at 1, so it sits full for the last half
 		// second. Returning early means nothing moves or spawns meanwhile.
 		if(sPreFillEnergy){
-			prefillEnergyPercent += Time.deltaTime * 1f;
+			prefillEnergyPercent += Time.deltaTime;
 			if(wormHoleProgress.value <= 0.5 && prefillEnergyPercent > 0.5){
 				StartCoroutine(TurnBgToColor(Color.black));
 			}
@@ -478,7 +478,7 @@ public class GS_Game : MonoBehaviour
 					
 					go.SetActive(true);
 				}else{
-					go = (GameObject)Instantiate(this.rockPrefab);
+					go = Instantiate(this.rockPrefab);
 				}
 				go.name = "rock";
 			}else{
@@ -489,7 +489,7 @@ public class GS_Game : MonoBehaviour
 					
 					go.SetActive(true);
 				}else{
-					go = (GameObject)Instantiate(this.energyPrefab);
+					go = Instantiate(this.energyPrefab);
 				}
 				go.name = "energy";
 			}
@@ -506,7 +506,7 @@ public class GS_Game : MonoBehaviour
 				
 				go.SetActive(true);
 			}else{
-				go = (GameObject)Instantiate(this.gemPrefab);
+				go = Instantiate(this.gemPrefab);
 			}
 			go.name = "gem";
 		}
@@ -533,7 +533,7 @@ public class GS_Game : MonoBehaviour
 				
 				go.SetActive(true);
 			}else{
-				go = (GameObject)Instantiate(this.gemPrefab);
+				go = Instantiate(this.gemPrefab);
 			}
 			go.name = "gem";
 		}else if(rn < 50){
@@ -544,7 +544,7 @@ public class GS_Game : MonoBehaviour
 				
 				go.SetActive(true);
 			}else{
-				go = (GameObject)Instantiate(this.rockPrefab);
+				go = Instantiate(this.rockPrefab);
 			}
 			go.name = "rock";
 		}else{
@@ -555,7 +555,7 @@ public class GS_Game : MonoBehaviour
 				
 				go.SetActive(true);
 			}else{
-				go = (GameObject)Instantiate(this.energyPrefab);
+				go = Instantiate(this.energyPrefab);
 			}
 			go.name = "energy";
 		}
@@ -682,7 +682,7 @@ public class GS_Game : MonoBehaviour
 				UpdateWormHoleProgress();
 
 				//show explode effect
-				GameObject expEffect = (GameObject)Instantiate(this.rockExplodeEffectPrefab);
+				GameObject expEffect = Instantiate(this.rockExplodeEffectPrefab);
 				Vector3 tmpV3 = other.transform.position;
 				tmpV3.y -= 0.3f;
 				expEffect.transform.position = tmpV3;
@@ -723,7 +723,7 @@ public class GS_Game : MonoBehaviour
 				iTween.MoveTo(ship, iTween.Hash("position", tmpV3, "time", 10f));
 				iTween.RotateTo(ship, new Vector3(0f, 0f, 1030f), 10f);
 				
-				GameObject expEffect = (GameObject)Instantiate(this.explodeEffectPrefab);
+				GameObject expEffect = Instantiate(this.explodeEffectPrefab);
 				expEffect.transform.parent = gameObject.transform;
 				tmpV3 = ship.transform.localPosition;
 				tmpV3.z -= 0.1f;
@@ -747,7 +747,7 @@ public class GS_Game : MonoBehaviour
 			
 			UpdateWormHoleProgress();
 		
-			GameObject newScoreObj = (GameObject)Instantiate(this.addScorePrefab);
+			GameObject newScoreObj = Instantiate(this.addScorePrefab);
 			newScoreObj.transform.parent = gameObject.transform;
 			Vector3 tmpV3 = other.transform.localPosition;
 			if(ship == this.leftShipObj){
@@ -761,7 +761,7 @@ public class GS_Game : MonoBehaviour
 			PlayGetEnergySnd();
 
 			//show explode effect
-			GameObject expEffect = (GameObject)Instantiate(this.energyExplodeEffectPref);
+			GameObject expEffect = Instantiate(this.energyExplodeEffectPref);
 			tmpV3 = other.transform.position;
 			tmpV3.y -= 0.3f;
 			expEffect.transform.position = tmpV3;
@@ -786,7 +786,7 @@ public class GS_Game : MonoBehaviour
 			gemPool.Add(other);
 			other.SetActive(false);
 			
-			GameObject newScoreObj = (GameObject)Instantiate(this.addScore2Prefab);
+			GameObject newScoreObj = Instantiate(this.addScore2Prefab);
 			newScoreObj.transform.parent = gameObject.transform;
 			Vector3 tmpV3 = other.transform.localPosition;
 			if(ship == this.leftShipObj){
@@ -800,7 +800,7 @@ public class GS_Game : MonoBehaviour
 			PlayGetEnergySnd();
 
 			//show explode effect
-			GameObject expEffect = (GameObject)Instantiate(this.gemExplodeEffectPref);
+			GameObject expEffect = Instantiate(this.gemExplodeEffectPref);
 			tmpV3 = other.transform.position;
 			tmpV3.y -= 0.3f;
 			expEffect.transform.position = tmpV3;
@@ -825,7 +825,7 @@ public class GS_Game : MonoBehaviour
 					curScore += curSelectShipProto.mIntFuncParam;
 
 					if(curSelectShipProto.mIntFuncParam == 1){
-						newScoreObj = (GameObject)Instantiate(this.addScorePrefab);
+						newScoreObj = Instantiate(this.addScorePrefab);
 						newScoreObj.transform.parent = gameObject.transform;
 						tmpV3 = other.transform.localPosition;
 						tmpV3.x = 0f;
@@ -1079,7 +1079,7 @@ public class GS_Game : MonoBehaviour
 		if(!bInWormHole){
 			// Progress is energy divided by the needed amount. For example, 15 of 30 gives 0.5.
 			// Reaching 1 opens the worm hole on the next UpdateWormHole.
-			enterWormHoleProgress = enterWormHoleCurEnergy * 1f / enterWormHoleMaxEnergy;
+			enterWormHoleProgress = enterWormHoleCurEnergy / enterWormHoleMaxEnergy;
 			wormHoleProgress.value = enterWormHoleProgress;
 
 			// Within 2 energy of the goal, the background starts darkening. The green check keeps
@@ -1091,7 +1091,7 @@ public class GS_Game : MonoBehaviour
 				}
 			}
 		}else{
-			wormHoleProgress.value = wormHoleStayTime * 1f / wormHoleTotalStayTime;
+			wormHoleProgress.value = wormHoleStayTime / wormHoleTotalStayTime;
 		}
 	}
 	

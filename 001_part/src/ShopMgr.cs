@@ -122,7 +122,7 @@ public class ShopMgr : MonoBehaviour
 		if(newPrefab != null)
 		{
 			//创建新的飞船图片
-			detailShip = (GameObject)Instantiate(newPrefab);
+			detailShip = Instantiate(newPrefab);
 			Vector3 fromPos = detailShipCreatePos.position;
 			// The new model starts 9 units below the anchor and rises over one second. The
 			// coroutine ends at 0.5 s, before it arrives.

@@ -140,7 +140,7 @@ public class SocialMgr : MonoBehaviour
 		// each share.
 		System.IO.File.WriteAllBytes( Application.persistentDataPath + "/icon.png" , shareTexture.EncodeToPNG() );
 
-		Social.ShareDelegate mShareDelegate = ( Platform platform, int stCode, string errorMsg) => 
+		Social.ShareDelegate shareDelegate = ( Platform platform, int stCode, string errorMsg) => 
 		{ 
 			// Only status 200 counts as a share and triggers the daily award.
 			if (stCode == 200) 
@@ -154,7 +154,7 @@ public class SocialMgr : MonoBehaviour
 			} 
 		};
 
-		Social.OpenShareWithImagePath(platforms,shareText ,Application.persistentDataPath + "/icon.png", mShareDelegate);
+		Social.OpenShareWithImagePath(platforms,shareText ,Application.persistentDataPath + "/icon.png", shareDelegate);
 
 	}
 
