@@ -105,13 +105,11 @@ public class GS_Result : MonoBehaviour {
 		StartCoroutine (ShowProcess (score, highScore, newBest));
 
 		//播放当前飞船的修复动画
-		ShipProto sp =	GlobalData.GetShipProtoData (GlobalData.sCurUseShipID);
-		shipObj = GameObject.Instantiate(sp.mShipPrefab);
+		shipObj = GameObject.Instantiate(curSelectShipProto.mShipPrefab);
 		shipObj.transform.parent = repairAnimRootObj.transform;
 		shipObj.transform.position = Vector3.zero;
-		Ship shipComponent = shipObj.GetComponent<Ship>();
-		shipComponent.HideFlare();
-		GameObject tmpAnimObj = GameObject.Instantiate(sp.mShipRepairAnimPrefab);
+		shipObj.GetComponent<Ship>().HideFlare();
+		GameObject tmpAnimObj = GameObject.Instantiate(curSelectShipProto.mShipRepairAnimPrefab);
 		tmpAnimObj.transform.parent = shipObj.transform;
 		tmpAnimObj.transform.localPosition = Vector3.zero;
 
